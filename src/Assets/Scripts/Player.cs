@@ -16,7 +16,7 @@ public class Player : NetworkBehaviour
     public override void OnStartServer()
     {
         base.OnStartServer();
-        
+        GameManager.Instance.players.Add(this);
         
         
         character = Instantiate(charPrfb.gameObject).GetComponent<Character>();
