@@ -106,7 +106,7 @@ public class MissileLauncher : NetworkBehaviour
 
     public void ReconsileVelocities(Rigidbody a, Rigidbody b)
     {
-        var mv = (a.mass * a.velocity + b.mass * b.velocity) / 2;
+        var mv = (a.mass * a.velocity + b.mass * b.velocity) / (a.mass + b.mass);
         
         a.velocity  = b.velocity = mv;
     }
