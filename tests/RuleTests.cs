@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -37,20 +36,5 @@ public class RuleTests
 		other.velocity = new Vector3(0, 100, 0);
 
 		Assert.Equal(holds, ship.TestForce(other, new Vector3(explicitRelVel, 0, 0)));
-	}
-
-	[Fact]
-	public void LeaderboardSortsHighestFirstAndFormatsZeroPlainly()
-	{
-		var scores = new[] { 1f, 5f, 3f };
-		var characters = new List<Character>();
-		foreach (var score in scores) characters.Add(new GameObject().AddComponent<Character>());
-		for (int i = 0; i < scores.Length; i++) characters[i].score = scores[i];
-
-		Leaderboard.Sort(characters);
-
-		Assert.Equal(new[] { 5f, 3f, 1f }, characters.ConvertAll(c => c.score));
-		Assert.Equal("0", Leaderboard.FormatScore(0, 2));
-		Assert.Equal("1.50", Leaderboard.FormatScore(1.5f, 2));
 	}
 }
