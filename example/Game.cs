@@ -61,16 +61,23 @@ public static class Game
 		go.transform.localScale = Vector3.one * size;
 		var body = go.AddComponent<Rigidbody>();
 		body.mass = mass;
-		var sync = go.AddComponent<SyncRigbod>();
-		sync.rigbod = body;
-		var grabbable = go.AddComponent<Grabbable>();
-		grabbable.rigbod = body;
-		grabbable.sync = sync;
+		Grabbable(go, body);
 		go.AddComponent<RepeatObject>().setRandomPos = true;
 		var speedColor = go.AddComponent<SpeedColor>();
 		speedColor.rigbod = body;
 		speedColor.sprite = go.AddComponent<SpriteRenderer>();
 		go.AddComponent<MissileTarget>();
+	}
+
+	// A body that can be grabbed, and its SyncRigbod.
+	static SyncRigbod Grabbable(GameObject go, Rigidbody body)
+	{
+		var sync = go.AddComponent<SyncRigbod>();
+		sync.rigbod = body;
+		var grabbable = go.AddComponent<Grabbable>();
+		grabbable.rigbod = body;
+		grabbable.sync = sync;
+		return sync;
 	}
 
 	static Character CharacterPrefab()
@@ -86,11 +93,7 @@ public static class Game
 		go.AddComponent<RepeatObject>();
 		var forceHandler = go.AddComponent<ForceHandler>();
 		forceHandler.rigbod = body;
-		var sync = go.AddComponent<SyncRigbod>();
-		sync.rigbod = body;
-		var grabbable = go.AddComponent<Grabbable>();
-		grabbable.rigbod = body;
-		grabbable.sync = sync;
+		var sync = Grabbable(go, body);
 		var line = go.AddComponent<LineRenderer>();
 		var speedColor = go.AddComponent<SpeedColor>();
 		speedColor.centerCandidate = true;
