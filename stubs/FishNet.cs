@@ -49,7 +49,6 @@ namespace FishNet.Managing
 				nb.ObjectId = nextObjectId;
 				nb.ComponentIndex = index++;
 				nb.Owner = owner;
-				nb.spawned = true;
 				nb.CheckSyncVars();
 				spawned.Add(nb);
 			}
@@ -66,7 +65,6 @@ namespace FishNet.Managing
 			behaviours.ForEach(nb => nb.OnDespawnServer(nb.Owner));
 			if (ClientManager.Started) behaviours.ForEach(nb => nb.OnStopClient());
 			behaviours.ForEach(nb => nb.OnStopServer());
-			behaviours.ForEach(nb => nb.spawned = false);
 			Destroy(go);
 		}
 
@@ -120,10 +118,10 @@ namespace FishNet.Object
 		public int ObjectId { get; internal set; }
 		public byte ComponentIndex { get; internal set; }
 		public NetworkConnection Owner { get; internal set; }
-		internal bool spawned;
 		readonly Dictionary<FieldInfo, object> syncValues = new Dictionary<FieldInfo, object>();
 
 		static NetworkManager Manager => NetworkManager.Instance;
+		bool spawned => Manager.spawned.Contains(this);
 		public bool IsServer => spawned && Manager.ServerManager.Started;
 		public bool IsOwner => spawned && Owner != null && Owner == LocalConnection;
 		public NetworkConnection LocalConnection => Manager.ClientManager.Started ? Manager.local : null;
