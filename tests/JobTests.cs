@@ -67,7 +67,7 @@ public class JobTests
 		Assert.Equal(("Ann", "Ann"), (Player.networkPlayer.username, character.nameTag.text));
 
 		Run("name Bob", "frames 1");
-		Assert.Equal("Bob", character.nameTag.text);
+		Assert.Equal(("Bob", "Bob"), (Player.networkPlayer.username, character.nameTag.text));
 	}
 
 	[Fact]

@@ -76,7 +76,7 @@ public class Player : NetworkBehaviour
         {
             var playerName = PlayerManager.Instance.PlayerName;
             //Assign the name to the character itself
-            character.SetName(playerName);
+            ChangeUserName(playerName);
         }
     }
 
