@@ -22,7 +22,7 @@ public class ForceHandler : MonoBehaviour
 		
 		// Size adjustment
 		if (considerVolume)
-			s /= 3.1415927f * Mathf.Pow(other.transform.lossyScale.x, 2);
+			s /= Mathf.PI * Mathf.Pow(other.transform.lossyScale.x, 2);
 		
 		return s.magnitude <= threshold;
 	}

@@ -75,6 +75,7 @@ namespace UnityEngine
 
 	public static class Mathf
 	{
+		public const float PI = (float)System.Math.PI;
 		public static float Abs(float f) => System.Math.Abs(f);
 		public static int FloorToInt(float f) => (int)System.Math.Floor(f);
 		public static int Min(int a, int b) => System.Math.Min(a, b);
