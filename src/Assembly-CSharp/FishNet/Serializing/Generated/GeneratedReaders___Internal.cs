@@ -1,21 +1,16 @@
-using System;
-using System.Runtime.CompilerServices;
-using System.Runtime.InteropServices;
-
 using UnityEngine;
 using FishNet.Object;
 using FishNet;
 namespace FishNet.Serializing.Generated
 {
-    [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
     public static class GeneratedReaders___Internal
     {
         [RuntimeInitializeOnLoadMethod]
         private static void InitializeOnce()
         {
-            GenericReader<Character>.Read = new Func<Reader, Character>(Read___Character227098045);
-            GenericReader<Player>.Read = new Func<Reader, Player>(Read___Player4116680099);
-            GenericReader<Grabbable>.Read = new Func<Reader, Grabbable>(Read___Grabbable3380388451);
+            GenericReader<Character>.Read = Read___Character227098045;
+            GenericReader<Player>.Read = Read___Player4116680099;
+            GenericReader<Grabbable>.Read = Read___Grabbable3380388451;
         }
         
         public static Character Read___Character227098045(Reader reader)
