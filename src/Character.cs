@@ -76,8 +76,7 @@ public class Character : NetworkBehaviour
 	
 	public static Color GetRandomHue()
 	{
-		Color c = Color.HSVToRGB(Random.Range(0f, 1f), 1, 1);
-		return c;
+		return Color.HSVToRGB(Random.Range(0f, 1f), 1, 1);
 	}
 	
 	public static Color GetNextHue(Color start, float speed)

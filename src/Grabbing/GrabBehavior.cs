@@ -192,8 +192,7 @@ public class GrabBehavior : NetworkBehaviour
     }
     public Vector3 MutualVelocity(Rigidbody a, Rigidbody b)
     {
-        var result = ((a.mass*a.velocity) + (b.mass * b.velocity))/(a.mass + b.mass);
-        return result;
+        return ((a.mass*a.velocity) + (b.mass * b.velocity))/(a.mass + b.mass);
     }
 
     public void MoveGrabTarget(Vector3 delta)

@@ -70,8 +70,7 @@ public class RepeatObject : NetworkBehaviour
             Mod++;
         }
 
-        var pos = (delta / dist) * -(Mod) * mapSize;
-        return pos;
+        return (delta / dist) * -Mod * mapSize;
     }
 
 
